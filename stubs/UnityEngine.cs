@@ -424,7 +424,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject o in objects.ToArray())
 				foreach (MonoBehaviour script in o.components.OfType<MonoBehaviour>().ToArray())
-					if (objects.Contains(o) && o.activeInHierarchy && script.enabled)
+					if (o.activeInHierarchy && script.enabled)
 						call(script);
 		}
 
