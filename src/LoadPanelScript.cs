@@ -1,4 +1,6 @@
 using UnityEngine;
+using System.Collections;
+using System.IO;
 
 public class LoadPanelScript : MonoBehaviour {
 	
@@ -36,6 +38,8 @@ public class LoadPanelScript : MonoBehaviour {
 		string completeImagePath = Application.persistentDataPath + "/" + imageName;
 		
 		// A bare file name is saved under persistentDataPath, which is the path passed to Share.
+		// The file is written at the end of the frame or later, so the old one goes first.
+		File.Delete(completeImagePath);
 		Application.CaptureScreenshot (imageName);
 		
 		string storeURL;
@@ -48,8 +52,19 @@ public class LoadPanelScript : MonoBehaviour {
 		
 		shareMessage += storeURL;
 		    
-		ImageShare.Share(completeImagePath, shareMessage, "Planet Hop");
+		StartCoroutine(ShareWhenSaved(completeImagePath, shareMessage));
 		Debug.Log ("SHARE");
+	}
+	
+	/// <summary>
+	/// Shares once the new screenshot is on disk.
+	/// </summary>
+	private IEnumerator ShareWhenSaved(string imagePath, string shareMessage)
+	{
+		while (!File.Exists(imagePath)) {
+			yield return null;
+		}
+		ImageShare.Share(imagePath, shareMessage, "Planet Hop");
 	}
 	
 	public void OnBestClicked()

@@ -280,11 +280,8 @@ namespace UnityEngine
 		public static void LoadLevelAdditiveAsync(string name) { Host.loads.Add(Tuple.Create(name, true)); }
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL " + url); }
 
-		/// <summary>No renderer: writes a blank 1x1 PNG under persistentDataPath.</summary>
-		public static void CaptureScreenshot(string filename)
-		{
-			File.WriteAllBytes(Path.Combine(persistentDataPath, filename), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGNgAAAAAgABSK+kcQAAAABJRU5ErkJggg=="));
-		}
+		/// <summary>No renderer: at the frame's end, as Unity, writes a blank 1x1 PNG under persistentDataPath.</summary>
+		public static void CaptureScreenshot(string filename) { Host.captures.Add(filename); }
 
 		/// <summary>PERSISTENT_DATA_PATH, else a folder under the user's local data.</summary>
 		public static string persistentDataPath
@@ -348,7 +345,7 @@ namespace UnityEngine
 	/// <summary>
 	/// The engine's own part, which no script calls: the host registers scenes, loads one and runs
 	/// frames. Each frame: Start for scripts not yet started, Update, the physics step, coroutines,
-	/// LateUpdate; then input is cleared and the scene loads asked for are made.
+	/// LateUpdate, screenshots; then input is cleared and the scene loads asked for are made.
 	/// </summary>
 	public static class Host
 	{
@@ -361,6 +358,7 @@ namespace UnityEngine
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<Tuple<string, bool>> loads = new List<Tuple<string, bool>>();
+		internal static readonly List<string> captures = new List<string>();
 		private static readonly List<Routine> routines = new List<Routine>();
 		private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
 		private static readonly HashSet<Tuple<GameObject, GameObject>> contacts = new HashSet<Tuple<GameObject, GameObject>>();
@@ -394,6 +392,7 @@ namespace UnityEngine
 		{
 			objects.Clear();
 			loads.Clear();
+			captures.Clear();
 			routines.Clear();
 			contacts.Clear();
 			Input.Clear();
@@ -413,6 +412,9 @@ namespace UnityEngine
 				if (routines.Contains(routine) && Time.frameCount > routine.frame && Time.time >= routine.resumeAt - 1e-4f)
 					Advance(routine);
 			Each(script => script.Call("LateUpdate"));
+			foreach (string capture in captures)
+				File.WriteAllBytes(Path.Combine(Application.persistentDataPath, capture), Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGNgAAAAAgABSK+kcQAAAABJRU5ErkJggg=="));
+			captures.Clear();
 			Input.Clear();
 			Tuple<string, bool>[] asked = loads.ToArray();
 			loads.Clear();
