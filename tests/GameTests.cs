@@ -178,12 +178,17 @@ public class GameTests : IDisposable
 		Miss();
 		Run(30);
 		Scenes.Click("share");
+		// The screenshot is written at the frame's end: the share waits for it, the old one too.
+		Assert.DoesNotContain("Share", output.ToString());
+		Run(2);
 		Assert.True(File.Exists(Path.Combine(data, "myImage.png")));
 		LoadPanelScript panel = Get<LoadPanelScript>("panel");
 		Assert.Contains("I got 0 in", output.ToString());
 		Assert.Contains("Can you beat me? " + panel.androidStoreURL + " [" + data, output.ToString());
 		Environment.SetEnvironmentVariable("DEVICE_MODEL", "Amazon KFTT");
 		Scenes.Click("share");
+		Assert.DoesNotContain(panel.amazonStoreURL, output.ToString());
+		Run(2);
 		Assert.Contains("Can you beat me? " + panel.amazonStoreURL, output.ToString());
 	}
 
