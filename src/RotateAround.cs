@@ -11,6 +11,7 @@ public class RotateAround : MonoBehaviour
 	
 	private float tempSpread = 0;
 	private float targetSpeed;
+	private IEnumerator speedRoutine;
 	
 	void Start()
 	{
@@ -93,7 +94,12 @@ public class RotateAround : MonoBehaviour
 	
 	public void DoSpeedChange(float newSpeed)
 	{
-		StartCoroutine(ChangeSpeed(newSpeed));
+		// Stops an easing still running, so the older one can't finish last on a stale speed.
+		if (speedRoutine != null) {
+			StopCoroutine(speedRoutine);
+		}
+		speedRoutine = ChangeSpeed(newSpeed);
+		StartCoroutine(speedRoutine);
 	}
 	
 	/// <summary>

@@ -115,6 +115,14 @@ public class GameTests : IDisposable
 		Assert.InRange(Math.Abs(planet1.speed), 4f, 6f);
 		Assert.False(view.GetComponent<CameraOffset>().moving);
 		Assert.InRange(view.camera.fieldOfView, 60.5f, 61.5f);
+		// Two easings at once: the newer sets the speed, though the older lasts longer half the time.
+		for (int i = 0; i < 10; i++)
+		{
+			planet2.DoSpeedChange(5f);
+			planet2.DoSpeedChange(0f);
+			Run(60);
+			Assert.Equal(0f, planet2.speed);
+		}
 	}
 
 	[Fact]
