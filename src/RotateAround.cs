@@ -70,7 +70,10 @@ public class RotateAround : MonoBehaviour
 				Vector3 offsetVector = transform.position - pivot.position;
 				if (offsetVector.magnitude > 2)
 				{
-					tempSpread = spread;
+					// A pull not yet undone keeps the spread it saved.
+					if (tempSpread == 0) {
+						tempSpread = spread;
+					}
 					spread = -0.1f * (4f - posScript.dockedTime);
 				}
 			}

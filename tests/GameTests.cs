@@ -123,6 +123,15 @@ public class GameTests : IDisposable
 			Run(60);
 			Assert.Equal(0f, planet2.speed);
 		}
+		// Quick hops to and fro: a pull not yet undone keeps the spread it saved.
+		foreach (RotateAround planet in new[] { planet1, planet2, planet1, planet2 })
+		{
+			Tap();
+			Host.Find("jumper").transform.position = planet.transform.position;
+			Run(1);
+		}
+		Run(90);
+		Assert.Equal(0.1f, planet2.spread);
 	}
 
 	[Fact]
