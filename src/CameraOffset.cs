@@ -32,7 +32,7 @@ public class CameraOffset : MonoBehaviour
 		private Vector3 baseOffset;
 		public bool moving = false;
 		private Color background;
-		private float baseR;
+		private float baseBlue;
 		private float colorBeat = 0f;
 		
 		private float zoomOut = 0;
@@ -63,7 +63,7 @@ public class CameraOffset : MonoBehaviour
 		    baseOffset = preserveOffset = targetObject.position - transform.position;
 		    background = camera.backgroundColor;
 		    // Holds the blue channel, which is the one pulsed in LateUpdate.
-		    baseR = background.b;
+		    baseBlue = background.b;
 		    fieldOfView = camera.fieldOfView;
 		    
 		    buttonList[0] = againButton;
@@ -273,7 +273,7 @@ public class CameraOffset : MonoBehaviour
 		        if (!moving)
 		        	transform.position += preserveOffset;
 			}
-			background.b = baseR + 0.08f * Mathf.Sin(colorBeat);
+			background.b = baseBlue + 0.08f * Mathf.Sin(colorBeat);
 			camera.backgroundColor = background;
 			
 			if (restartOnKey && Input.anyKeyDown)
