@@ -65,7 +65,7 @@ public class MenuScript : MonoBehaviour {
 		if (data != null)
 	    {
 	        AGSSyncableNumber number = data.GetHighestNumber("myRecord");
-	        CameraOffset.cloudHigh = ((AGSSyncableNumberElement)number).AsInt();
+	        CameraOffset.cloudHigh = number.AsInt();
 	        number.Dispose();
 	        data.Dispose();
 	        Debug.Log ("Set Record" + CameraOffset.cloudHigh.ToString());

@@ -63,14 +63,10 @@ public class AGSGameDataMap
 	public void Dispose() { }
 }
 
-public class AGSSyncableNumberElement
+public class AGSSyncableNumber
 {
-	protected long value;
+	private long value;
 	public int AsInt() { return (int)value; }
-}
-
-public class AGSSyncableNumber : AGSSyncableNumberElement
-{
 	/// <summary>A highest number keeps the largest value ever set.</summary>
 	public void Set(long number) { value = Math.Max(value, number); }
 	public void Dispose() { }
